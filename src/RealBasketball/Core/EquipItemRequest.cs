@@ -1,0 +1,10 @@
+using UnityEngine;
+
+namespace RealBasketball.Core
+{
+    public class EquipItemRequest
+    {
+        public PurchasableItemType ItemType;
+        public string ItemId;
+    }
+}

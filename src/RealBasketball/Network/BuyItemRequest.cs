@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace RealBasketball.Network
+{
+    public class BuyItemRequest {
+        public string Id;
+    }
+}

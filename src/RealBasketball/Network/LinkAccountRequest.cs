@@ -1,0 +1,9 @@
+using RealBasketball.Core;
+
+namespace RealBasketball.Network
+{
+    public class LinkAccountRequest
+    {
+        public LinkedAccountInfo AccountInfo;
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace RealBasketball.Network
+{
+    public class LoginRequest
+    {
+        public string Id;
+    }
+}
