@@ -67,11 +67,10 @@ public class MessageScript : MonoBehaviour {
                 btnCancel.SetActiveRecursively(true);
 
             } else if (type == MessageType.OnlyOk) {
-                // OnlyOk reuses the Cancel button, so pressing it fires messageCancel, not
-                // messageOk.
-                btnCancel.transform.localPosition = new Vector3(0, -90f, 0f);
-                btnCancelLabel.text = Lang.Get("Ok");
-                btnCancel.SetActiveRecursively(true);
+                // OnlyOk shows the OK button alone, so pressing it fires messageOk.
+                btnOk.transform.localPosition = new Vector3(0, -90f, 0f);
+                btnOkLabel.text = Lang.Get("Ok");
+                btnOk.SetActiveRecursively(true);
 
             } else if (type == MessageType.OnlyCancel) {
                 btnCancel.transform.localPosition = new Vector3(0, -90f, 0f);

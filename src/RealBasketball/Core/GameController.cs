@@ -96,7 +96,7 @@ namespace RealBasketball.Core
         {
             // Waits one frame so the message box opens after Start has finished, not during it.
             yield return null;
-            MessageBox.Show("No internet connection. Make sure that WiFi or Mobile Data is turned on, then try again.", MessageBoxType.OnlyOk, AlertType.Info);
+            MessageBox.Show("No internet connection. Make sure that WiFi or Mobile Data is turned on, then try again.", MessageType.OnlyOk, AlertType.Info);
             MessageBox.messageOk += Init;
         }
 
@@ -137,6 +137,7 @@ namespace RealBasketball.Core
             // Listeners hear about the login before ads are set up and the session log is sent.
             InitializeAdvertiseScripts();
             Network.BackendServices.Instance.AnalyticController.SendSessionLog();
+            Network.BackendServices.Instance.InitializeIAPController();
         }
 
         void IObserver<Network.SocialAccountAuthenticatedArgs>.OnNotified(object sender, Network.SocialAccountAuthenticatedArgs eventArgs)

@@ -1,6 +1,5 @@
 using RealBasketball.Network;
 using System;
-using UnityEngine.Assertions;
 
 namespace RealBasketball.Core
 {

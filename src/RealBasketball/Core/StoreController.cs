@@ -42,8 +42,8 @@ namespace RealBasketball.Core
             var purchasedItem = StoreItems.Find(storeItem => storeItem.Id == response.Id);
             purchasedItem.Unlock();
 
-            // Any price type other than SoftCurrency is taken from the hard currency balance.
-            if (purchasedItem.PriceType == ItemStorePriceType.SoftCurrency)
+            // Coins (MP) are the soft currency; any other price type is taken from the hard currency balance.
+            if (purchasedItem.PriceType == CurrencyType.MP)
                 BackendServices.Instance.Player.SoftCurrencyAmount -= purchasedItem.Price;
             else
                 BackendServices.Instance.Player.HardCurrencyAmount -= purchasedItem.Price;

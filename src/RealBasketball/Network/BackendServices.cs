@@ -4,6 +4,8 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using UnityEngine.SocialPlatforms;
+using RealBasketball.Analytic;
+using RealBasketball.Screens.Vip;
 
 namespace RealBasketball.Network
 {

@@ -3,11 +3,11 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Purchasing;
-using UnityEngine.Purchasing.Security;
 
 namespace RealBasketball.Network
 {
     using RealBasketball.Core;
+    using ProductType = UnityEngine.Purchasing.ProductType;
 
     public class IAPController : IStoreListener,
         IObservable<IAPPurchaseCompletedArgs>, IObservable<IAPControllersInitializedArg>, IObservable<IAPSubscriptionInfoReceivedArgs>, IObservable<SubscriptionProductInitializedArgs>
@@ -218,6 +218,8 @@ namespace RealBasketball.Network
             _googlePlayStoreExtensions = _extensionProvider.GetExtension<IGooglePlayStoreExtensions>();
             _appleExtensions = _extensionProvider.GetExtension<IAppleExtensions>();
             _introductoryInfoDict = _googlePlayStoreExtensions.GetProductJSONDictionary();
+            foreach (var storeProduct in _storeController.products.all)
+                Setting.ticketPrices[storeProduct.definition.id] = storeProduct.metadata.localizedPriceString;
 
             var product = _storeController.products.WithID(VIP_SUBS_PRODUCT_ID);
             var info = GetSubscriptionInfo(product);

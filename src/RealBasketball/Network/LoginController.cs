@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Facebook.Unity;
 
 namespace RealBasketball.Network
 {
@@ -131,7 +130,7 @@ namespace RealBasketball.Network
 
         void OnLoginFailed()
         {
-            MessageBox.Show("Login failed. Press Ok to try again.", MessageBoxType.OnlyOk, AlertType.Question);
+            MessageBox.Show("Login failed. Press Ok to try again.", MessageType.OnlyOk, AlertType.Question);
             MessageBox.messageOk += SendLoginRequest;
         }
 
@@ -156,7 +155,7 @@ namespace RealBasketball.Network
                 if (UserPrefs.GetInt(BackendServices.USER_CANCEL_LINK, 0) == 1)
                     return;
 
-                MessageBox.Show("Social account linked with another account. Do you want to switch account?", MessageBoxType.OkCancel, AlertType.Question);
+                MessageBox.Show("Social account linked with another account. Do you want to switch account?", MessageType.OkCancel, AlertType.Question);
                 MessageBox.messageOk += () => {
 
                     UserPrefs.SetString(BackendServices.USER_ID_PREF_KEY, response.OldPlayer.Id);
@@ -171,7 +170,7 @@ namespace RealBasketball.Network
 
         void OnAccountLinkFailed()
         {
-            MessageBox.Show("Account Link operation failed.", MessageBoxType.OnlyOk, AlertType.Warning);
+            MessageBox.Show("Account Link operation failed.", MessageType.OnlyOk, AlertType.Warning);
         }
 
         void OnRegisterSucceed(RegisterResponse response)
@@ -182,7 +181,7 @@ namespace RealBasketball.Network
 
         void OnRegisterFailed()
         {
-            MessageBox.Show("Creating account failed. Press Ok to try again.", MessageBoxType.OnlyOk, AlertType.Question);
+            MessageBox.Show("Creating account failed. Press Ok to try again.", MessageType.OnlyOk, AlertType.Question);
             MessageBox.messageOk += SendRegisterRequest;
         }
 

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class PurchaseScript : MonoBehaviour
+{
+    public GameScript gameScript;
+}

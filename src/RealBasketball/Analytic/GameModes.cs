@@ -1,0 +1,6 @@
+namespace RealBasketball.Analytic
+{
+    public enum GameModes
+    {
+    }
+}

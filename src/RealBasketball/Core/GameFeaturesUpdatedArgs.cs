@@ -1,0 +1,9 @@
+using System;
+
+namespace RealBasketball.Core
+{
+    public class GameFeaturesUpdatedArgs : EventArgs
+    {
+        public GameFeatures Features;
+    }
+}

@@ -1,0 +1,6 @@
+namespace RealBasketball.Core
+{
+    public class GameSettingsResponse
+    {
+    }
+}

@@ -1,0 +1,8 @@
+namespace RealBasketball.Core
+{
+    public class UnlockTrophyResponse
+    {
+        public string Id;
+        public long Value;
+    }
+}

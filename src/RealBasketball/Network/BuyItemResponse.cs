@@ -1,0 +1,7 @@
+namespace RealBasketball.Network
+{
+    public class BuyItemResponse
+    {
+        public string Id;
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace RealBasketball.Network
+{
+    public class ConsentValueChangeArgs : EventArgs
+    {
+        public bool IsConsentGiven;
+    }
+}

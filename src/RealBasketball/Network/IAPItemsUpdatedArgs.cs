@@ -1,0 +1,11 @@
+using System;
+using System.Collections.Generic;
+using RealBasketball.Core;
+
+namespace RealBasketball.Network
+{
+    public class IAPItemsUpdatedArgs : EventArgs
+    {
+        public List<IAPProduct> IAPItems;
+    }
+}

@@ -1,0 +1,10 @@
+using System;
+using RealBasketball.Core;
+
+namespace RealBasketball.Network
+{
+    public class LinkAccountSucceedArgs : EventArgs
+    {
+        public Player Player;
+    }
+}

@@ -1,0 +1,7 @@
+namespace RealBasketball.Network
+{
+    public class RegisterResponse : LoginResponse
+    {
+        public string Id;
+    }
+}

@@ -1,0 +1,8 @@
+using System;
+
+namespace RealBasketball.Network
+{
+    public class SocialAccountAuthenticatedArgs : EventArgs
+    {
+    }
+}

@@ -1,0 +1,8 @@
+namespace RealBasketball.Network
+{
+    public class TransactionResponse
+    {
+        public long FinalSoftCurrencyAmount;
+        public long FinalHardCurrencyAmount;
+    }
+}
