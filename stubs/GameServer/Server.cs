@@ -27,7 +27,7 @@ public class Server
     }
 
     const string BlankPng = "iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAAC0lEQVR4nGNgAAIAAAUAAXpeqz8AAAAASUVORK5CYII=";
-    static readonly string[] AuthFree = { "register", "login" };
+    static readonly string[] AuthFree = { "register", "login", "game/settings" };
     static readonly string[] Apis = { "register", "login", "link", "buy/item", "trans", "trophy/add", "equip/item", "verify/iap", "game/settings", "analytic" };
 
     readonly object _lock = new();
