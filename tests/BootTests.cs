@@ -81,6 +81,16 @@ public class BootTests : GameTest
     }
 
     [Fact]
+    public void LocalItemsAndTrophiesAreReadWithinTheirRanges()
+    {
+        foreach (var key in new[] { "Ball2_Avl", "Ball3_Avl", "Ball25_Avl", "Ball26_Avl", "Forma49_Avl", "Forma50_Avl", "Arena1_Avl", "Arena3_Avl", "Cup0", "Cup116", "Cup117" })
+            UserPrefs.SetInt(key, 1);
+        UserPrefs.SetInt("Forma3_Avl", 2);
+        Assert.Equal(new[] { "ball_3", "ball_25", "forma_49", "arena_3" }, PlayerController.ReadPurchasedItemIDs());
+        Assert.Equal(new[] { "Cup0", "Cup116" }, PlayerController.ReadAchievedTrophyIDs());
+    }
+
+    [Fact]
     public void NoAdsSkipsTheInterstitials()
     {
         UserPrefs.SetInt("noads_Avl", 1);
