@@ -55,9 +55,6 @@ namespace UnityEngine
         internal bool kept;
         bool _active = true;
 
-        public int layer;
-
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, true) { }
 
         internal GameObject(string name, bool inScene)
@@ -308,11 +305,6 @@ namespace UnityEngine
             var p = (_parent == null ? point : _parent.InverseTransformPoint(point)) - localPosition;
             p = Quaternion.Inverse(localRotation) * p;
             return new Vector3(p.x / localScale.x, p.y / localScale.y, p.z / localScale.z);
-        }
-
-        internal Vector3 lossyScale
-        {
-            get { return _parent == null ? localScale : Vector3.Scale(_parent.lossyScale, localScale); }
         }
     }
 
