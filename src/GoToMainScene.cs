@@ -29,9 +29,9 @@ public class GoToMainScene : MonoBehaviour
             yield return null;
         }
 
-        yield return SceneManager.UnloadSceneAsync("Splash");
-        
         sceneLoadOperation.allowSceneActivation = true;
+        
+        yield return SceneManager.UnloadSceneAsync("Splash");
     }
 
     void AnimateSplashLogo()

@@ -404,16 +404,17 @@ namespace UnityEngine.SceneManagement
         {
             if (!loaded.Contains(sceneName)) return null;
             var op = new AsyncOperation();
-            op.finish = () => loaded.Remove(sceneName);
+            op.finish = () => { loaded.Remove(sceneName); return true; };
             _operations.Add(op);
             return op;
         }
 
+        // Operations run in order: one held by allowSceneActivation stalls those after it, as in Unity.
         internal static void EndFrame()
         {
             foreach (var op in _operations.ToList())
             {
-                if (op.startFrame == Host.frame || !op.finish()) continue;
+                if (op.startFrame == Host.frame || !op.finish()) break;
                 op.progress = 1f;
                 op.isDone = true;
                 _operations.Remove(op);
