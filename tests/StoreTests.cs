@@ -125,6 +125,7 @@ public class StoreTests : GameTest, IObserver<PlayerDataUpdatedArgs>
     public void UnpaidPurchaseShowsTheFailureBox()
     {
         LogIn();
+        Assert.True(Backend.IsInAppPurchaseInitialized);
         Assert.Equal("$3.99", Setting.ticketPrices["ticket_pack_2"]);
         Backend.BuyProduct("ticket_pack_1", null, null);
         Until(() => Shows("Operation failed."));

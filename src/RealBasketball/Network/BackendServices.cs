@@ -566,9 +566,9 @@ namespace RealBasketball.Network
             if (_iapControllersInitialized != null)
             {
                 _iapControllersInitialized(this, eventArgs);
-                // Stored after the handlers run, and only when at least one handler is attached.
-                this.isInAppPurchaseInitialized = eventArgs.success;
             }
+            // Stored after the handlers run, whether or not any handler is attached.
+            this.isInAppPurchaseInitialized = eventArgs.success;
         }
 
         event EventHandler<IAPSubscriptionInfoReceivedArgs> _iapSubsctriptionInfoReceived;
