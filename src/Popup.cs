@@ -76,7 +76,7 @@ public class Popup:MonoBehaviour
 		if(!UserPrefs.GetString("Advertise",string.Empty).Equals(string.Empty)){
 			adIds=(Hashtable)Prime31.Json.jsonDecode(UserPrefs.GetString("Advertise",string.Empty));
 		}			
-		if(!adIds.ContainsKey(adId.ToString())){
+		if(adId!=null&&!adIds.ContainsKey(adId.ToString())){
 			adIds.Add(adId.ToString(),"1");
 		}
 		UserPrefs.SetString("Advertise",Prime31.Json.jsonEncode(adIds));

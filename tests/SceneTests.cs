@@ -163,6 +163,12 @@ public class SceneTests : GameTest
         Until(() => Setting.adShowed);
         Host.Play(5);
         Assert.False(popup.popupObj.activeSelf || popup.bgObj.activeSelf);
+
+        // Escape with no ad received still closes the popup.
+        Input.SetKey(KeyCode.Escape, true);
+        Host.Play();
+        Input.SetKey(KeyCode.Escape, false);
+        Until(() => popup == null);
     }
 
     [Fact]
