@@ -151,7 +151,7 @@ public class Contender : MonoBehaviour {
         }else {
             player.transform.parent = container.transform;
             player.transform.localPosition = new Vector3(0, -1.9f, -0.7f);
-            player.transform.localRotation = new Quaternion(0, 0, 0, 0);
+            player.transform.localRotation = Quaternion.identity;
             player.animation.Play("ball_idle");
 
             if (ball != null)

@@ -31,10 +31,8 @@ public class TestTrailer : MonoBehaviour {
 		bool touchEnded = Input.touchCount > 0 ? Input.GetTouch(0).phase == TouchPhase.Ended : false;
 		Vector2 touchPosition = Input.touchCount > 0 ? Input.GetTouch(0).position : Vector2.zero;
 
-		Vector3 touchPositionInWorldPoint = Camera.main.ScreenToWorldPoint(new Vector3(touchPosition.x, touchPosition.y, camera.transform.position.z));
+		Vector3 touchPositionInWorldPoint = Camera.main.ScreenToWorldPoint(new Vector3(touchPosition.x, touchPosition.y, -camera.transform.position.z));
         touchPositionInWorldPoint.z = 0f;
-        touchPositionInWorldPoint.x *= -1f;// fix by x.reverse
-        touchPositionInWorldPoint.y *= -1f;// fix by y.reverse
 
         if (touchBegan)
 		{
