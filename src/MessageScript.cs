@@ -111,9 +111,9 @@ public class MessageScript : MonoBehaviour {
 		if (messageOk != null) {
 			// The handler is cleared before it runs, so one it subscribes for a follow-up message
 			// survives.
-			System.Action tempo = messageOk;
+			System.Action handler = messageOk;
 			messageOk = null;
-			tempo();
+			handler();
 		}
 		soundManager.PlayOneShot(infoSound);
 	}
@@ -124,9 +124,9 @@ public class MessageScript : MonoBehaviour {
             messageOk = null;
 
 		if (messageCancel != null) {
-			System.Action tempo = messageCancel;
+			System.Action handler = messageCancel;
 			messageCancel = null;
-			tempo();
+			handler();
 		}
 		soundManager.PlayOneShot(infoSound);
 	}

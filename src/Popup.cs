@@ -76,8 +76,8 @@ public class Popup:MonoBehaviour
 		if(!UserPrefs.GetString("Advertise",string.Empty).Equals(string.Empty)){
 			adIds=(Hashtable)Prime31.Json.jsonDecode(UserPrefs.GetString("Advertise",string.Empty));
 		}			
-		if(adId!=null&&!adIds.ContainsKey(adId.ToString())){
-			adIds.Add(adId.ToString(),"1");
+		if(adId!=null&&!adIds.ContainsKey(adId)){
+			adIds.Add(adId,"1");
 		}
 		UserPrefs.SetString("Advertise",Prime31.Json.jsonEncode(adIds));
 		animation.Play("popup_going");
@@ -97,7 +97,7 @@ public class Popup:MonoBehaviour
 		form.AddField("platform",Application.platform.ToString());
 		form.AddField("lang",UserPrefs.GetString("Language"));
 		form.AddField("device_id",Setting.deviceId);
-		form.AddField("ad_id",adId.ToString());
+		form.AddField("ad_id",adId);
 		www = new WWW("http://gamecenter.example/advertise/advertise.php", form);
 	}
 

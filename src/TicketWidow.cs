@@ -4,12 +4,12 @@ using RealBasketball.Network;
 public class TicketWidow : MonoBehaviour {
 
     public bool isWindowOpen;
-    private PurchaseScript ps;
+    private PurchaseScript purchaseScript;
     public UILabel[] prices;
 
     void Start() {
-        ps = GameObject.Find("Purchase").GetComponent<PurchaseScript>();
-        ps.gameScript = GameObject.Find("GameScript").GetComponent<GameScript>();
+        purchaseScript = GameObject.Find("Purchase").GetComponent<PurchaseScript>();
+        purchaseScript.gameScript = GameObject.Find("GameScript").GetComponent<GameScript>();
         UpdatePrices();
     }
 

@@ -69,8 +69,7 @@ namespace RealBasketball.Network
             {
                 return string.Empty;
             }
-            var result = _storeController.products.WithID(productId).metadata.localizedPriceString;
-            return result;
+            return _storeController.products.WithID(productId).metadata.localizedPriceString;
         }
 
         public void RestoreTransactions()
@@ -248,8 +247,7 @@ namespace RealBasketball.Network
             Debug.Log("ProcessPurchase:Product:" + e.purchasedProduct.definition.id);
             if (e.purchasedProduct.definition.type == ProductType.Subscription)
             {
-                var product = e.purchasedProduct;
-                var info = GetSubscriptionInfo(product);
+                var info = GetSubscriptionInfo(e.purchasedProduct);
 
                 ((IObservable<IAPSubscriptionInfoReceivedArgs>)this).Notify(new IAPSubscriptionInfoReceivedArgs() { Info = info });
             }
@@ -258,10 +256,10 @@ namespace RealBasketball.Network
         }
         
         // Method that is invoked when the user has initiated a purchase an item( but the purchase is failed). 
-        void IStoreListener.OnPurchaseFailed(Product i, PurchaseFailureReason p)
+        void IStoreListener.OnPurchaseFailed(Product product, PurchaseFailureReason failureReason)
         {
             MessageBox.ShowFailMessage();
-            Debug.LogError(p.ToString());
+            Debug.LogError(failureReason.ToString());
         }
 		
 #endregion

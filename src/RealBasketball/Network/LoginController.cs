@@ -54,10 +54,9 @@ namespace RealBasketball.Network
 
         public void SendLinkAccountRequest(string token)
         {
-            string name = Social.Active.localUser.userName;
             LinkAccountRequest request = new LinkAccountRequest
             {
-                AccountInfo = new LinkedAccountInfo(Social.Active.localUser.id, name, SocialPlatform.GooglePlay.ToString())
+                AccountInfo = new LinkedAccountInfo(Social.Active.localUser.id, Social.Active.localUser.userName, SocialPlatform.GooglePlay.ToString())
             };
             WebConnection.Instance.PostRequest<LinkAccountRequest, LinkAccountResponse>(API_LINK_ACCOUNT, request, OnAccountLinkSucceed, OnAccountLinkFailed, token);
         }
