@@ -37,8 +37,8 @@ public class Contender : MonoBehaviour {
         ballTarget = mainContainer.transform.Find("BallTarget");
         container = mainContainer.transform.Find("Container").gameObject;
 
-        GameObject tmpCT = Instantiate(GameObject.Find("ContainerTarget")) as GameObject;
-        containerTarget = tmpCT.transform;
+        GameObject containerTargetClone = Instantiate(GameObject.Find("ContainerTarget")) as GameObject;
+        containerTarget = containerTargetClone.transform;
 
         GameObject yildirim = container.transform.FindChild("CamTarget").transform.FindChild("Yildirim").gameObject;
         yildirim.active = false;
@@ -176,7 +176,7 @@ public class Contender : MonoBehaviour {
 
             mainContainer.transform.position = containerTarget.position + dir;
             mainContainer.transform.LookAt(containerTarget);
-            container.transform.localEulerAngles = new Vector3(0, 0, 0);
+            container.transform.localEulerAngles = Vector3.zero;
             // Only x and z follow the target. The target keeps its own height.
             ballTarget.position = new Vector3(containerTarget.position.x, ballTarget.position.y, containerTarget.position.z);
 
@@ -191,8 +191,8 @@ public class Contender : MonoBehaviour {
             // Kinematic so the ball rides the hand until Shoot releases it.
             ball.rigidbody.isKinematic = true;
             ball.rigidbody.constraints = RigidbodyConstraints.FreezeRotation;
-            ball.transform.localEulerAngles = new Vector3(0, 0, 0); 
-            ball.rigidbody.transform.rotation = Quaternion.Euler(0, 0, 0);
+            ball.transform.localEulerAngles = Vector3.zero;
+            ball.rigidbody.transform.rotation = Quaternion.identity;
             ball.rigidbody.transform.position = ballStart.position;
             ball.rigidbody.transform.LookAt(ballTarget.transform);
 
@@ -215,24 +215,24 @@ public class Contender : MonoBehaviour {
         if (!Setting.gameEnded) {
             // A size of 1 keeps the depth. The direction is scaled down, so 3 moves the target 2
             // units sideways.
-            float TpZ = ballTarget.localPosition.z + (size-1);
-            float TpX = ballTarget.localPosition.x + (direction / 1.5f);
-            ballTarget.localPosition = new Vector3(TpX, ballTarget.localPosition.y, TpZ);
+            float targetZ = ballTarget.localPosition.z + (size-1);
+            float targetX = ballTarget.localPosition.x + (direction / 1.5f);
+            ballTarget.localPosition = new Vector3(targetX, ballTarget.localPosition.y, targetZ);
 
-            Vector3 ballStart2 = new Vector3(ballStart.position.x, 0, ballStart.position.z);
+            Vector3 flatBallStart = new Vector3(ballStart.position.x, 0, ballStart.position.z);
             // Only the vertical gap counts here, since x and z are zeroed.
             float dist=Vector3.Distance(new Vector3(0, ballTarget.transform.position.y, 0), new Vector3(0, ballStart.position.y, 0));
 
             // Flight time grows with distance, from 0.8 s at 2 to 1.2 s at 8.
-            float tt = 0.8f + (((ballDistance - 2) / 6) * 0.4f);
-            // Height gravity takes back over tt. With g 9.81 and tt 0.8 that is about 3.14.
-            float dv = 0.5f * -Physics.gravity.y * tt * tt;
+            float flightTime = 0.8f + (((ballDistance - 2) / 6) * 0.4f);
+            // Height gravity takes back over the flight. With g 9.81 and 0.8 s that is about 3.14.
+            float fallHeight = 0.5f * -Physics.gravity.y * flightTime * flightTime;
             // The ball must leave the hand before physics takes over, or it follows the hand.
             ball.transform.parent = null;
             ball.rigidbody.isKinematic = false;
-            // The start is flattened to y 0, so horizontal speed covers the gap in tt. Vertically
-            // the ball ends dist higher once gravity removes dv.
-            ball.rigidbody.AddForce((new Vector3(ballTarget.transform.position.x, dist + dv, ballTarget.transform.position.z) - ballStart2)/tt, ForceMode.VelocityChange);
+            // The start is flattened to y 0, so horizontal speed covers the gap in flightTime.
+            // Vertically the ball ends dist higher once gravity removes fallHeight.
+            ball.rigidbody.AddForce((new Vector3(ballTarget.transform.position.x, dist + fallHeight, ballTarget.transform.position.z) - flatBallStart)/flightTime, ForceMode.VelocityChange);
 
             ball.rigidbody.angularVelocity=new Vector3(-50,0,0);
             // The rotation lock is lifted so the backspin can turn the ball.
